@@ -37,7 +37,7 @@ public class GameController : MonoBehaviour {
 	private bool isPlayerReady;
 	private float curVelocityPower;
 
-	public List<Block> addedBlocks = new List<Block>();
+	public List<BgBlock> addedBlocks = new List<BgBlock>();
 
 	private float totalTime = 5;
 	private float plusTime = 0.03f;

@@ -16,6 +16,7 @@ public class PlayerCharacter : MonoBehaviour {
 	}
 	
 	public void OnIdle() {
+		anim.Play("start_idle");
 	}
 
 	/// <summary>

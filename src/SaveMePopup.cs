@@ -31,7 +31,7 @@ public class SaveMePopup : MonoBehaviour {
 	}
 
 	public int GetCost() {
-		return cost + step * counter;
+		return 1 + step * counter;
 	}
 
 	void OnMouseDown() {

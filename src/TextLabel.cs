@@ -33,6 +33,7 @@ public class TextLabel : MonoBehaviour {
 
 	void Start () {
 		if (defText != string.Empty) {
+			SetText(defText);
 		}
 
 		spriteRenderer = GetComponent<SpriteRenderer>();
