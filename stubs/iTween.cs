@@ -79,8 +79,10 @@ public class iTween : MonoBehaviour {
 			isRunning = true;
 			from = kind == "scale" ? transform.localScale : transform.position;
 			to = kind == "scale" ? (Vector3)args["scale"] : kind == "moveby" ? from + (Vector3)args["amount"] : args.ContainsKey("position") ? (Vector3)args["position"] : new Vector3(from.x, Number("y"), from.z);
-			fromColor = args.ContainsKey("from") ? (Color)args["from"] : fromColor;
-			toColor = args.ContainsKey("to") ? (Color)args["to"] : toColor;
+			if (kind == "value") {
+				fromColor = (Color)args["from"];
+				toColor = (Color)args["to"];
+			}
 		}
 		float t = Number("time") > 0 ? Math.Min(1f, (elapsed - Number("delay")) / Number("time")) : 1f;
 		float eased = t >= 1f ? 1f : args["easetype"] is EaseType.easeOutBounce ? Bounce(t) : t * t * (3f - 2f * t);
