@@ -197,10 +197,17 @@ public class Scene {
 	}
 
 	/// <summary>
+	/// The container of a label's digits that its last SetText made, or null before any.
+	/// </summary>
+	public static Transform Word(TextLabel label) {
+		return label.transform.childCount > 0 ? label.transform.GetChild(label.transform.childCount - 1) : null;
+	}
+
+	/// <summary>
 	/// A label's text, read back from the names of its digit sprites.
 	/// </summary>
 	public static string Text(TextLabel label) {
-		Transform word = label.transform.childCount > 0 ? label.transform.GetChild(label.transform.childCount - 1) : null;
+		Transform word = Word(label);
 		return word == null ? string.Empty : string.Concat(Enumerable.Range(0, word.childCount).Select(i => word.GetChild(i).GetComponent<SpriteRenderer>().sprite.name));
 	}
 

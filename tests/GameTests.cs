@@ -280,10 +280,10 @@ public class GameTests {
 		Assert.Contains("score=5 ", Do("play"));
 		TextLabel label = scene.gui.scoreTF;
 		label.SetText("12");
-		Assert.Equal(-0.25f, label.transform.GetChild(label.transform.childCount - 1).localPosition.x, 3);
+		Assert.Equal(-0.25f, Scene.Word(label).localPosition.x, 3);
 		label.align = TextLabel.TextFieldAlign.RIGHT;
 		label.SetText("1 2");
-		Transform word = label.transform.GetChild(label.transform.childCount - 1);
+		Transform word = Scene.Word(label);
 		Assert.Equal(-0.7f, word.localPosition.x, 3);
 		Assert.Equal(0.7f, word.GetChild(1).localPosition.x, 3);
 	}
