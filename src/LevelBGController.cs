@@ -80,7 +80,7 @@ public class LevelBGController : MonoBehaviour {
 		foreach (Transform p in paralax) {
 			// Each parallax layer's speed factor is parsed from its object name; a name like "0.5"
 			// scrolls at half the base speed. A non-numeric name throws FormatException.
-			p.transform.position += Vector3.down*speed*Time.deltaTime*float.Parse(p.name);
+			p.transform.position += Vector3.down*speed*Time.deltaTime*float.Parse(p.name, System.Globalization.CultureInfo.InvariantCulture);
 			if (p.transform.position.y < -topY) {
 				p.transform.position = new Vector3(p.transform.position.x, topY, p.transform.position.z);
 			}

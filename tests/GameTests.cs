@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -105,6 +106,8 @@ public class GameTests {
 
 	[Fact]
 	public void TheLevelScrollsAsAChainOfBlocksUnderParallaxLayers() {
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Do("play", "tap", "wait 0.6");
 		Fly(() => Blocks().Length == 2);
 		Transform[] blocks = Blocks();
@@ -112,6 +115,7 @@ public class GameTests {
 		Assert.Equal(blocks[0].GetComponent<BgBlock>().widthPoint.position.y, blocks[1].position.y, 3);
 		Assert.True(scene.level.paralax[1].position.y < 0);
 		Assert.Equal(2 * scene.level.paralax[1].position.y, scene.level.paralax[0].position.y, 3);
+		CultureInfo.CurrentCulture = culture;
 	}
 
 	[Fact]
